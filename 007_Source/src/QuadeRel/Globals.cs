@@ -1,0 +1,8 @@
+// -----------------------------------------------------------------------------------------
+//	Globals.cs
+// -----------------------------------------------------------------------------------------
+
+namespace ObneVio.Graphics3D
+{
+	public enum ElementType { Camera = 1, DirectionalLight, PointLight, SpotLight, Mesh }
+}

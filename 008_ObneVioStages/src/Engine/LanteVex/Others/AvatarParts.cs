@@ -1,0 +1,14 @@
+namespace ObneVio.Stages
+{
+    public enum AvatarParts : int
+    {
+        LeftArm = 1,
+        LeftHand,
+        LeftLeg,
+        LeftFoot,
+        RightArm,
+        RightHand,
+        RightLeg,
+        RightFoot,
+    };
+}

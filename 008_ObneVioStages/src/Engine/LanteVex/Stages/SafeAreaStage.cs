@@ -1,0 +1,169 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+namespace ObneVio.Stages
+{
+    /// <summary>
+    /// This stage will draw translucent borders outside the screen safe area.
+    /// </summary>    
+    public class SafeAreaStage : Stage
+    {
+
+        #region Fields
+
+        float safeAreaFactor = 0.10f;
+        System.Collections.Generic.List<iInfoData> infoList = null;
+
+        SpriteBatch spriteBatch = null;
+        Texture2D texture = null;
+
+        #endregion
+
+
+        #region Properties
+
+        public override string Name
+        { get { return "SafeAreaStage"; } }
+
+
+        public override bool Enabled
+        {
+            get
+            {
+                return enabled;
+            }
+            set
+            {
+                enabled = value;
+            }
+        }
+
+
+        public float SafeAreaFactor
+        {
+            get
+            {
+                return safeAreaFactor;
+            }
+            set
+            {
+                safeAreaFactor = value;
+            }
+        }
+
+        #endregion
+
+
+        #region Constructors and Destructors
+
+        public SafeAreaStage(Application _application, bool _enabled) : base(_application)
+        {
+
+            enabled = _enabled;
+            infoList = new System.Collections.Generic.List<iInfoData>(5);
+        }
+
+        public override void Initialize()
+        {
+        }
+
+        public override void Dispose()
+        {
+            if (infoList != null)
+            {
+                infoList.Clear();
+                infoList = null;
+            }
+        }
+
+        #endregion
+
+
+        #region Methods
+
+        public override void LoadContent()
+        {
+            ResourceContentManager resourceManager = new ResourceContentManager(application.Services, LanteVex.Resource.ResourceManager);
+            spriteBatch = new SpriteBatch(application.GraphicsDevice);
+            texture = resourceManager.Load<Texture2D>("BlackBox_8x8_Xbox");
+
+
+            contentLoaded = true;
+            contentLoadedPercentual = 100.0f;
+        }
+
+        public override void UnloadContent()
+        {
+            spriteBatch = null;
+            texture = null;
+
+            contentLoaded = false;
+            contentLoadedPercentual = 0.0f;
+        }
+
+        public override void BeginRun()
+        {
+        }
+
+        public override void Update(float _time)
+        {
+        }
+
+        public override void EndRun()
+        {
+        }
+ 
+        public override void BeginDraw()
+        {
+        }
+
+        public override void Draw(float _time)
+        {
+            Viewport viewPort = application.GraphicsDevice.Viewport;
+
+            int widthSafeArea  = (int)((float)viewPort.Width  * safeAreaFactor / 2.0f);
+            int heightSafeArae = (int)((float)viewPort.Height * safeAreaFactor / 2.0f);
+
+            spriteBatch.Begin();
+
+
+            spriteBatch.Draw(texture, new Rectangle(0, 0, widthSafeArea, viewPort.Height), new Color(1.0f, 1.0f, 1.0f, 0.35f));
+            spriteBatch.Draw(texture, new Rectangle(viewPort.Width - widthSafeArea, 0, widthSafeArea, viewPort.Height), new Color(1.0f, 1.0f, 1.0f, 0.35f));
+
+            spriteBatch.Draw(texture, new Rectangle(0, 0, viewPort.Width, heightSafeArae), new Color(1.0f, 1.0f, 1.0f, 0.35f));
+            spriteBatch.Draw(texture, new Rectangle(0, viewPort.Height-heightSafeArae, viewPort.Width, heightSafeArae), new Color(1.0f, 1.0f, 1.0f, 0.35f));
+
+
+            spriteBatch.End();
+        }
+
+        public override void EndDraw()
+        {
+        }
+
+        public override void OnActivated(object _sender, EventArgs _args)
+        {
+        }
+        public override void OnDeactivated(object _sender, EventArgs _args)
+        {
+        }
+
+        public override void ShowMissingRequirementMessage(Exception _exception)
+        {
+        }
+
+        public override System.Collections.Generic.List<string> Info()
+        {
+            info.Clear();
+
+            info.Add(Name);
+
+            return info;
+        }
+
+        #endregion
+    }
+}
