@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework.GamerServices;
 
 namespace GameApp
 {
-    public class GameApp : ObneVio.Application
+    public class GameApp : ObneVio.Application.Application
     {
         public GameApp()
         {

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Content;
 using System;
 using System.Collections.Generic;
 using ObneVio.Mathematics;
+using ObneVio.Base;
 
 namespace ObneVio.Graphics2D
 {

@@ -48,7 +48,7 @@ namespace ObneVio.Media
             }
             set
             {
-                try { MediaPlayer.IsVisualizationEnabled = value; }
+                try { /* MonoGame has no visualizer: MediaPlayer.IsVisualizationEnabled can not be set */ }
                 catch { }
             }
         }

@@ -32,7 +32,7 @@ namespace ObneVio.Graphics3D
         {
             get 
             {
-                return new Color((byte)(color.X * 255), (byte)(color.Y * 255), (byte)(color.Z * 255), 255);
+                return new Color((byte)(color.X * 255), (byte)(color.Y * 255), (byte)(color.Z * 255), (byte)255);
             }
 
             set

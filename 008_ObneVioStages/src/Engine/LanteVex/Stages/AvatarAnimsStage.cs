@@ -57,7 +57,7 @@ namespace ObneVio.Stages
 
         #region Constructors and Destructors
 
-        public AvatarAnimsStage(Application _application, string _name, bool _enabled, string _contentRootDirectory) : base(_application)
+        public AvatarAnimsStage(Application.Application _application, string _name, bool _enabled, string _contentRootDirectory) : base(_application)
         {
             name    = _name;
             enabled = _enabled;

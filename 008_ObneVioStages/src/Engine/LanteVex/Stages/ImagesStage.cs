@@ -52,7 +52,7 @@ namespace ObneVio.Stages
 
         #region Constructors and Destructors
 
-        public ImagesStage(Application _application, bool _enabled, string _name, string _contentRootDirectory) : base(_application)
+        public ImagesStage(Application.Application _application, bool _enabled, string _name, string _contentRootDirectory) : base(_application)
         {
             name    = _name;
 

@@ -82,7 +82,7 @@ namespace ObneVio.Stages
 
         #region Constructors and Destructors
 
-        public NetworkSessionStage(Application _application, bool _enabled) : base(_application)
+        public NetworkSessionStage(Application.Application _application, bool _enabled) : base(_application)
         {
             enabled        = _enabled;
             networkSession = null;

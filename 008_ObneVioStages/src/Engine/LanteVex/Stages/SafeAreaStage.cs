@@ -59,7 +59,7 @@ namespace ObneVio.Stages
 
         #region Constructors and Destructors
 
-        public SafeAreaStage(Application _application, bool _enabled) : base(_application)
+        public SafeAreaStage(Application.Application _application, bool _enabled) : base(_application)
         {
 
             enabled = _enabled;

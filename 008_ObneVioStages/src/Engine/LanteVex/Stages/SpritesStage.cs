@@ -53,7 +53,7 @@ namespace ObneVio.Stages
 
         #region Constructors and Destructors
 
-        public SpritesStage(Application _application, bool _enabled, string _name, string _contentRootDirectory) : base(_application)
+        public SpritesStage(Application.Application _application, bool _enabled, string _name, string _contentRootDirectory) : base(_application)
         {
             name    = _name;
 
