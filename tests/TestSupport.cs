@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using ObneVio.Stages;
+using Xunit;
+
+// One window, one GL context and one SDL at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ObneVio.Tests
+{
+    /// <summary>
+    /// An Application whose frames the tests run one at a time: one Update and one Draw each.
+    /// </summary>
+    public class TestApplication : Application.Application
+    {
+        public const string ContentRoot = "Content";
+
+        public TestApplication()
+        {
+            IsFixedTimeStep = false;
+            graphicsDeviceManager.SynchronizeWithVerticalRetrace = false;
+        }
+
+        public void Frames(int _count)
+        {
+            for (int i = 0; i < _count; i++) RunOneFrame();
+        }
+    }
+
+    /// <summary>
+    /// A stage that records what reaches it and can read back what was drawn before it.
+    /// </summary>
+    public class ProbeStage : Stage
+    {
+        private string name;
+        public List<string> Log;
+        public bool CaptureBackBuffer;
+        public Color[] Pixels;
+        public int Width, Height;
+
+        public ProbeStage(Application.Application _application, string _name, bool _enabled, List<string> _log = null) : base(_application)
+        {
+            name = _name;
+            enabled = _enabled;
+            Log = _log ?? new List<string>();
+        }
+
+        public override string Name { get { return name; } }
+        public override bool Enabled { get { return enabled; } set { enabled = value; } }
+        public override void Initialize() { Log.Add(name + ".Initialize"); }
+        public override void Dispose() { }
+        public override void LoadContent() { Log.Add(name + ".LoadContent"); }
+        public override void UnloadContent() { }
+        public override void BeginRun() { }
+        public override void Update(float _time) { Log.Add(name + ".Update"); }
+        public override void EndRun() { }
+        public override void BeginDraw() { }
+        public override void Draw(float _time)
+        {
+            Log.Add(name + ".Draw");
+            if (CaptureBackBuffer)
+            {
+                Width = application.GraphicsDevice.PresentationParameters.BackBufferWidth;
+                Height = application.GraphicsDevice.PresentationParameters.BackBufferHeight;
+                Pixels = new Color[Width * Height];
+                application.GraphicsDevice.GetBackBufferData(Pixels);
+            }
+        }
+        public override void EndDraw() { }
+        public override void OnActivated(object _sender, EventArgs _args) { }
+        public override void OnDeactivated(object _sender, EventArgs _args) { }
+        public override void ShowMissingRequirementMessage(Exception _exception) { }
+        public override List<string> Info() { return new List<string> { name }; }
+
+        public Color Pixel(int _x, int _y) { return Pixels[_y * Width + _x]; }
+    }
+}
