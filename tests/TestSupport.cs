@@ -26,6 +26,52 @@ namespace ObneVio.Tests
         {
             for (int i = 0; i < _count; i++) RunOneFrame();
         }
+
+        /// <summary>
+        /// Runs the game as Program does, SDL's events pumped before each frame: the i-th action runs at the end
+        /// of the i-th update, after every stage added before; the game exits after the last.
+        /// </summary>
+        public void RunScript(params Action[] _frames)
+        {
+            StagesManager.AddStage(new ScriptStage(this, _frames));
+            Run();
+        }
+
+        private class ScriptStage : ProbeStage
+        {
+            private Action[] frames;
+            private int frame;
+
+            public ScriptStage(Application.Application _application, Action[] _frames) : base(_application, "Script", true)
+            {
+                frames = _frames;
+            }
+
+            public override void Update(float _time)
+            {
+                if (frame < frames.Length) frames[frame++]();
+                if (frame == frames.Length) application.Exit();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Presses and releases keys as SDL's keyboard events, which MonoGame's Keyboard reads on the next frame.
+    /// </summary>
+    public static class VirtualKeyboard
+    {
+        private delegate int PushEvent(byte[] _event);
+
+        public static void Key(int _sdlKeycode, bool _down)
+        {
+            byte[] sdlEvent = new byte[56];
+            BitConverter.GetBytes(_down ? 0x300 : 0x301).CopyTo(sdlEvent, 0);
+            sdlEvent[12] = (byte)(_down ? 1 : 0);
+            BitConverter.GetBytes(_sdlKeycode).CopyTo(sdlEvent, 20);
+            IntPtr library = System.Runtime.InteropServices.NativeLibrary.Load("libSDL2-2.0.so.0");
+            System.Runtime.InteropServices.Marshal.GetDelegateForFunctionPointer<PushEvent>(
+                System.Runtime.InteropServices.NativeLibrary.GetExport(library, "SDL_PushEvent"))(sdlEvent);
+        }
     }
 
     /// <summary>
