@@ -1,7 +1,7 @@
 // Stand-in for a gamepad, the device these machines lack: it attaches an SDL virtual game controller in the SDL
 // library MonoGame has loaded, and sets its buttons, d-pad, sticks and triggers. MonoGame's GamePad, and so the
-// engine's Gamepad, InputsManager, ControlsManager, Button and GamepadLayoutCamera, see a connected pad after the
-// next frame of Game.Run (SDL's events are pumped there), and each change of it the frame after it is made.
+// engine's Gamepad, InputsManager, ControlsManager, Button and GamepadLayoutCamera, see a connected pad once SDL's
+// events have been pumped, as Game.Run does before each frame, and each change of it from the frame after.
 using System;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
@@ -78,12 +78,12 @@ namespace ObneVio.Inputs
         }
 
         /// <summary>
-        /// Triggers from 0 to 1.
+        /// Triggers from 0 to 1; SDL's trigger axes run from their minimum at rest to their maximum.
         /// </summary>
         public void SetTriggers(float _left, float _right)
         {
-            SetAxis(4, _left);
-            SetAxis(5, _right);
+            SetAxis(4, _left * 2 - 1);
+            SetAxis(5, _right * 2 - 1);
         }
 
         public void Dispose()
@@ -96,7 +96,9 @@ namespace ObneVio.Inputs
 
         private void SetAxis(int _axis, float _value)
         {
-            Function<SetVirtualAxis>("SDL_JoystickSetVirtualAxis")(joystick, _axis, (short)(MathHelper.Clamp(_value, -1f, 1f) * short.MaxValue));
+            // SDL's axes run from -32768 to 32767
+            _value = MathHelper.Clamp(_value, -1f, 1f);
+            Function<SetVirtualAxis>("SDL_JoystickSetVirtualAxis")(joystick, _axis, (short)(_value < 0 ? _value * 32768 : _value * 32767));
         }
     }
 }

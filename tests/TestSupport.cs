@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using ObneVio.Stages;
 using Xunit;
@@ -22,19 +23,27 @@ namespace ObneVio.Tests
             graphicsDeviceManager.SynchronizeWithVerticalRetrace = false;
         }
 
+        /// <summary>
+        /// Runs frames as Game.Run does, SDL's events pumped before each (MonoGame 3.8.3's platform does that in SdlRunLoop).
+        /// </summary>
         public void Frames(int _count)
         {
-            for (int i = 0; i < _count; i++) RunOneFrame();
+            object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
+            MethodInfo pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int i = 0; i < _count; i++)
+            {
+                pumpEvents.Invoke(platform, null);
+                RunOneFrame();
+            }
         }
 
         /// <summary>
-        /// Runs the game as Program does, SDL's events pumped before each frame: the i-th action runs at the end
-        /// of the i-th update, after every stage added before; the game exits after the last.
+        /// Runs one frame an action: the i-th action runs at the end of the i-th update, after every stage added before.
         /// </summary>
         public void RunScript(params Action[] _frames)
         {
             StagesManager.AddStage(new ScriptStage(this, _frames));
-            Run();
+            Frames(_frames.Length);
         }
 
         private class ScriptStage : ProbeStage
@@ -49,8 +58,7 @@ namespace ObneVio.Tests
 
             public override void Update(float _time)
             {
-                if (frame < frames.Length) frames[frame++]();
-                if (frame == frames.Length) application.Exit();
+                frames[frame++]();
             }
         }
     }
