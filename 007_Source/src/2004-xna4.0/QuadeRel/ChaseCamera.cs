@@ -240,8 +240,8 @@ namespace ObneVio.Graphics3D
             // Construct a matrix to transform from object space to worldspace.
             Matrix transform = Matrix.Identity;
             transform.Forward = this.ChaseDirection;
-            transform.Up = this.Up;
-            transform.Right = Vector3.Cross(this.Up, this.ChaseDirection);
+            transform.Up = this.ChaseUp;
+            transform.Right = Vector3.Cross(this.ChaseUp, this.ChaseDirection);
 
             // Calculate desired camera properties in world space.
             // Calculate position, target position where camera is looking at and up vector.
