@@ -175,16 +175,25 @@ namespace ObneVio.Tests
                 Assert.Equal(0, particles.FreeParticleCount);
                 Assert.Contains("Test Particles Free Particles 0", stage.Info());
 
+                application.Frames(1);
+                foreach (Particle particle in particles.Particles)
+                {
+                    Assert.InRange(particle.Speed, 1f, 5f);
+                    Assert.NotEqual(new Vector2(100, 100), particle.CurrentPosition);
+                }
+
                 Spline still = new Spline();
                 still.AddKeyFrame(new KeyFrame(0, 0, 0, 0, CurveContinuity.Smooth));
                 Spline half = new Spline();
                 half.AddKeyFrame(new KeyFrame(0, 0.5f, 0, 0, CurveContinuity.Smooth));
                 particles.SpeedSpline = still;
                 particles.AlphaSpline = half;
+                Vector2[] positions = particles.Particles.ConvertAll(particle => particle.CurrentPosition).ToArray();
                 application.Frames(1);
-                foreach (Particle particle in particles.Particles)
+                for (int i = 0; i < positions.Length; i++)
                 {
-                    Assert.Equal(new Vector2(100, 100), particle.CurrentPosition);
+                    Particle particle = particles.Particles[i];
+                    Assert.Equal(positions[i], particle.CurrentPosition);
                     Assert.Equal(Color.White * 0.5f, particle.CurrentColor);
                 }
 

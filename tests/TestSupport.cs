@@ -15,12 +15,22 @@ namespace ObneVio.Tests
     /// </summary>
     public class TestApplication : Application.Application
     {
-        public const string ContentRoot = "Content";
+        public const string ContentRoot = "TestContent";
 
         public TestApplication()
         {
             IsFixedTimeStep = false;
             graphicsDeviceManager.SynchronizeWithVerticalRetrace = false;
+            StartAudio();
+        }
+
+        /// <summary>
+        /// MonoGame 3.8.3 starts OpenAL once a process and stops it when a Game is disposed: a later Game needs it started again.
+        /// </summary>
+        public static void StartAudio()
+        {
+            typeof(Microsoft.Xna.Framework.Audio.SoundEffect).Assembly.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController")
+                .GetMethod("EnsureInitialized", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
         }
 
         /// <summary>

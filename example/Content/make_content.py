@@ -41,7 +41,7 @@ def dot(size):
     def pixel(x, y):
         d = math.hypot(x - size / 2 + 0.5, y - size / 2 + 0.5) / (size / 2)
         a = max(0, min(255, int(255 * (1 - d))))
-        return (255, 255, 255, a)
+        return (a, a, a, a)  # premultiplied, as SpriteBatch's AlphaBlend wants
     return pixel
 
 def samples(seconds, frequency, rate=22050):

@@ -663,6 +663,7 @@ namespace ObneVio.Graphics2D
                     // generate a random value between the low and high value we set
                     particle.VelocityOnX = Mathematics.Mathematics.RandomBetween(MIN_VELOCITY_ON_X, MAX_VELOCITY_ON_X);
                     particle.VelocityOnY = Mathematics.Mathematics.RandomBetween(MIN_VELOCITY_ON_Y, MAX_VELOCITY_ON_Y);
+                    particle.Speed = Mathematics.Mathematics.RandomBetween(MIN_SPEED, MAX_SPEED);
 
                     particle.Color = COLOR;
 
