@@ -133,7 +133,7 @@ namespace Example
             InfoStage info = (InfoStage)stages.GetStage("InfoStage");
             info.Color = Color.White;
             foreach (string name in new[] { "InputsStage", "SoundsStage", "MediaStage", "GamepadLayoutCamera", "ImagesStage", "SpritesStage", "ParticlesStage",
-                "ControlsStage", "NetworkSessionStage", "AvatarAnimsStage", "AvatarStage", "SafeAreaStage", "InfoStage" })
+                "ControlsStage", "NetworkSessionStage", "AvatarAnimsStage", "AvatarStage", "ExampleStage", "SafeAreaStage", "InfoStage" })
             {
                 info.AddToList(stages.GetStage(name));
             }
