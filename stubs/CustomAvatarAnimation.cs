@@ -101,7 +101,6 @@ namespace CustomAvatarAnimation
     /// </summary>
     public class CustomAvatarAnimationPlayer : IAvatarAnimation
     {
-        private string name;
         private TimeSpan length;
         private TimeSpan currentPosition = TimeSpan.Zero;
         private List<Keyframe> keyframes;
@@ -111,7 +110,6 @@ namespace CustomAvatarAnimation
 
         public CustomAvatarAnimationPlayer(string _name, TimeSpan _length, List<Keyframe> _keyframes, List<AvatarExpressionKeyFrame> _expressionKeyframes)
         {
-            name = _name;
             length = _length;
             keyframes = new List<Keyframe>(_keyframes);
             keyframes.Sort((a, b) => a.Time.CompareTo(b.Time));
