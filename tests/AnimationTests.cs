@@ -99,6 +99,10 @@ namespace ObneVio.Tests
             animation.EvaluateTimeStep(0.25f, frame);
             Assert.Equal(1.5f, animation.Time);
             Assert.Equal(10f, frame.X, 3);
+
+            animation.AddKeyFrame(2, new Vector2(0, 0), 0, 1);
+            animation.EvaluateAtNormalized(0.5f, frame);
+            Assert.Equal(10f, frame.X, 3);
         }
 
         [Fact]

@@ -108,10 +108,10 @@ namespace ObneVio.Graphics2D
 		}
 		public void EvaluateAtNormalized(float _at, AnimKeyframe _keyframe)
 		{
-			_keyframe.X = curve_x.EvaluateAt(_at);
-			_keyframe.Y = curve_y.EvaluateAt(_at);
-			_keyframe.Rotation = curve_rotation.EvaluateAt(_at);
-			_keyframe.Scale = curve_scale.EvaluateAt(_at);
+			_keyframe.X = curve_x.EvaluateAtNormalized(_at);
+			_keyframe.Y = curve_y.EvaluateAtNormalized(_at);
+			_keyframe.Rotation = curve_rotation.EvaluateAtNormalized(_at);
+			_keyframe.Scale = curve_scale.EvaluateAtNormalized(_at);
 		}
 
 		public void Get(int _index, AnimKeyframe _keyframe)
