@@ -93,6 +93,7 @@ namespace ObneVio.Tests
 
             stage.SetAvatar(new SignedInGamer("Gamer"));
             Assert.Equal(AvatarRendererState.Ready, stage.State);
+            Assert.Equal("Gamer", stage.Info()[0]);
             Assert.Contains(stage.Info(), line => line.StartsWith("Height"));
 
             Matrix moved = Matrix.CreateTranslation(1, 2, 3);

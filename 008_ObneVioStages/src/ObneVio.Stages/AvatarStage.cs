@@ -233,6 +233,7 @@ namespace ObneVio.Stages
         }
         public void SetAvatar(Gamer _gamer)
         {
+            this.gamer = _gamer;
             this.avatarDescription = null;
             if (avatarRenderer != null)
             {
