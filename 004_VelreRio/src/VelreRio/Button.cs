@@ -43,6 +43,7 @@ namespace ObneVio.UserInterface
 
                 button_Pressed.Position = value;
                 button_Released.Position = value;
+                button_Selected.Position = value;
             }
         }
         #endregion
