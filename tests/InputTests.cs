@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using ObneVio.Graphics2D;
 using ObneVio.Inputs;
 using ObneVio.Stages;
 using ObneVio.UserInterface;
@@ -62,6 +63,8 @@ namespace ObneVio.Tests
             using (TestApplication application = new TestApplication())
             {
                 application.StagesManager.AddStage(new InputsStage(application, true));
+                ImagesStage images = new ImagesStage(application, true, "ImagesStage", TestApplication.ContentRoot);
+                application.StagesManager.AddStage(images);
                 ControlsStage controls = new ControlsStage(application, false, "ControlsStage", "InputsStage");
                 application.StagesManager.AddStage(controls);
                 ControlsManager manager = controls.ControlsManager;
@@ -126,39 +129,50 @@ namespace ObneVio.Tests
                     Assert.Equal(ControlStatus.Selected, first.Status);
                     Assert.Equal(ControlStatus.Selected, released);
                     pad.Dispose();
+
+                    first.Button_Released = new Image(images.ImagesManager, "Released", "White");
+                    first.Button_Pressed = new Image(images.ImagesManager, "Pressed", "White");
+                    first.Button_Selected = new Image(images.ImagesManager, "Selected", "White");
+                    first.Position = new Vector2(100, 60);
+                    Assert.Equal(new Vector2(100, 60), first.Button_Selected.Position);
                 });
                 application.RunScript(frames.ToArray());
             }
         }
 
         [Fact]
-        public void GamepadLayoutCamera_moves_and_turns_with_the_sticks()
+        public void GamepadLayoutCamera_keeps_its_start_with_the_sticks_at_rest_then_moves_and_turns_from_there()
         {
             using (TestApplication application = new TestApplication())
             {
                 application.StagesManager.AddStage(new InputsStage(application, true));
-                GamepadLayoutCamera layout = new GamepadLayoutCamera(application, true, "LayoutCamera");
+                Vector3 start = new Vector3(3, 2, 9);
+                GamepadLayoutCamera layout = new GamepadLayoutCamera(application, true, "LayoutCamera", start, new Vector3(0, 1, 0));
                 application.StagesManager.AddStage(layout);
+                Vector3 direction = Vector3.Normalize(new Vector3(0, 1, 0) - start);
                 VirtualGamepad pad = null;
 
                 application.RunScript(
                     () => pad = new VirtualGamepad(),
                     () =>
                     {
-                        Assert.Equal(Vector3.Zero, layout.Camera.CameraPosition);
+                        Assert.True(layout.Gamepad.IsConnected);
+                        Assert.Equal(start, layout.Camera.CameraPosition);
+                        Assert.True(Vector3.Distance(direction, layout.Camera.CameraTarget - layout.Camera.CameraPosition) < 0.0001f);
                         pad.SetThumbSticks(new Vector2(0, 1), Vector2.Zero);
                         pad.SetTriggers(0, 1);
                     },
                     () =>
                     {
-                        Assert.Equal(new Vector3(0, 0.5f, 0.5f), layout.Camera.CameraPosition);
+                        start += direction * 0.5f + new Vector3(0, 0.5f, 0);
+                        Assert.True(Vector3.Distance(start, layout.Camera.CameraPosition) < 0.0001f);
                         pad.SetThumbSticks(Vector2.Zero, new Vector2(1, 0));
                         pad.SetTriggers(0, 0);
                     },
                     () =>
                     {
-                        Vector3 expected = Vector3.Transform(Vector3.UnitZ, Matrix.CreateRotationY(MathHelper.ToRadians(-1.5f)));
-                        Assert.Equal(new Vector3(0, 0.5f, 0.5f), layout.Camera.CameraPosition);
+                        Vector3 expected = Vector3.Transform(direction, Matrix.CreateRotationY(MathHelper.ToRadians(-1.5f)));
+                        Assert.True(Vector3.Distance(start, layout.Camera.CameraPosition) < 0.0001f);
                         Assert.True(Vector3.Distance(expected, layout.Camera.CameraTarget - layout.Camera.CameraPosition) < 0.0001f);
                         Assert.Contains(layout.Info(), line => line.StartsWith("Rotation:"));
                         pad.Dispose();

@@ -91,6 +91,10 @@ namespace ObneVio.Stages
             {
                 this.camera = new Camera(name, true, application.GraphicsDevice.Viewport);
                 camera.Set(startPosition, startTarget);
+                // Update turns Vector3.UnitZ, CameraRotation gives the angles that turn Vector3.Forward
+                Vector3 rotation = camera.CameraRotation;
+                vPos = startPosition;
+                vRot = new Vector3(-rotation.X, rotation.Y + 180.0f, 0.0f);
                 camera.Set(30.0f);
                 camera.Set(0.1f,500.0f);
                 gamepad = ((InputsStage)application.StagesManager.GetStage("InputsStage")).InputsManager.Gamepad_1;
