@@ -65,6 +65,16 @@ namespace ObneVio.Tests
                 Assert.Equal(6L, device.Metrics.DrawCount - draws);
                 foreach (Renderable renderable in renderables) Assert.Empty(renderable.FrameList);
 
+                Mesh late = new Mesh("Late", true);
+                late.AddRenderable(renderables[0]);
+                late.Update();
+                Assert.Equal(renderables[0].LocalAABB, late.WorldAABB);
+                late.Set(new Vector3(0, 0, 50));
+                late.ClearAllRenderables();
+                late.AddRenderable(renderables[0]);
+                late.Update();
+                Assert.Equal(renderables[0].LocalAABB.Max + new Vector3(0, 0, 50), late.WorldAABB.Max);
+
                 Assert.True(scene.Remove(behind));
                 Assert.True(scene.Remove("Sun"));
                 Assert.False(scene.Remove("Sun"));

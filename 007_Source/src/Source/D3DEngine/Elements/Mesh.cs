@@ -175,6 +175,9 @@ namespace ObneVio.Graphics3D
                 }
             }
 
+            // the world AABB follows the new local box on the next Update
+            if (!updatedPosRotScale) updatedWorldMatrix = true;
+
             changed = true;
         }
     }
