@@ -51,6 +51,14 @@ namespace ObneVio.Tests
                 animation.AddToDraw();
                 images.Draw(0.1f);
                 Assert.Equal(0, animation.Index);
+
+                ImageAnim columns = new ImageAnim(manager, "Columns", "Frames", new Rectangle(0, 0, 16, 16), 4);
+                foreach (int index in new[] { 1, 2, 3, 0 })
+                {
+                    columns.AddToDraw();
+                    images.Draw(0.1f);
+                    Assert.Equal(index, columns.Index);
+                }
             }
         }
 

@@ -99,7 +99,8 @@ namespace ObneVio.Graphics2D
             position.X = targetArea.X + origen.X;
             position.Y = targetArea.Y + origen.Y;
 
-            count = _count;
+            // number of frames, counted from zero as in the other constructor
+            count = _count - 1;
         }
 
         /// <summary>
