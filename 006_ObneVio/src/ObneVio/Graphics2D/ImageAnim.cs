@@ -99,7 +99,7 @@ namespace ObneVio.Graphics2D
             position.X = targetArea.X + origen.X;
             position.Y = targetArea.Y + origen.Y;
 
-            // number of frames, counted from zero as in the other constructor
+            // index of the last frame, as in the other constructor
             count = _count - 1;
         }
 
