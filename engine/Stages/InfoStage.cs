@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using ObneVio;
 using ObneVio.Application;
 using ObneVio.Graphics2D;
-using LanteVex;
 namespace ObneVio.Stages
 {
     public class InfoStage : Stage

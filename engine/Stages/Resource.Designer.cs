@@ -1,4 +1,4 @@
-namespace LanteVex {
+namespace ObneVio.Stages {
     using System;
     
     
@@ -29,7 +29,7 @@ namespace LanteVex {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("LanteVex.Resource", typeof(Resource).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ObneVio.Stages.Resource", typeof(Resource).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

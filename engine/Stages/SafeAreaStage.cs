@@ -86,7 +86,7 @@ namespace ObneVio.Stages
 
         public override void LoadContent()
         {
-            ResourceContentManager resourceManager = new ResourceContentManager(application.Services, LanteVex.Resource.ResourceManager);
+            ResourceContentManager resourceManager = new ResourceContentManager(application.Services, Resource.ResourceManager);
             spriteBatch = new SpriteBatch(application.GraphicsDevice);
             texture = resourceManager.Load<Texture2D>("BlackBox_8x8_Xbox");
 
