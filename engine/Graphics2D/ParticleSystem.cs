@@ -624,7 +624,7 @@ namespace ObneVio.Graphics2D
                 _position = this.GetEmitterPosition(_position);
 
                 // how many particle we need to add
-                int numberToAdd = (int)(Mathematics.Mathematics.Random.Next(MIN_ADD_PARTICLES, MAX_ADD_PARTICLES));
+                int numberToAdd = Mathematics.Mathematics.Random.Next(MIN_ADD_PARTICLES, MAX_ADD_PARTICLES);
 
                 for (int i = 0; i < numberToAdd && freeParticles.Count > 0; ++i)
                 {

@@ -37,10 +37,10 @@ namespace ObneVio.Graphics3D
 
             set
             {
-                color.X = (float)(value.R / 255f);
-                color.Y = (float)(value.G / 255f);
-                color.Z = (float)(value.B / 255f);
-                color.W = (float)(1);
+                color.X = value.R / 255f;
+                color.Y = value.G / 255f;
+                color.Z = value.B / 255f;
+                color.W = 1.0f;
             }
         }
         #endregion

@@ -11,14 +11,14 @@ namespace ObneVio.Graphics3D
         public Color DiffuseColorRGB
         {
             get { return new Color((byte)(DiffuseColor.X * 255), (byte)(DiffuseColor.Y * 255), (byte)(DiffuseColor.Z * 255)); }
-            set { diffuseColor.X = (float)(value.R / 255f); diffuseColor.Y = (float)(value.G / 255f); diffuseColor.Z = (float)(value.B / 255f); color = diffuseColor; }
+            set { diffuseColor.X = value.R / 255f; diffuseColor.Y = value.G / 255f; diffuseColor.Z = value.B / 255f; color = diffuseColor; }
         }
 
         public Vector4 SpecularColor { get { return specularColor; } set { specularColor = value; } }
         public Color SpecularColorRGB
         {
             get { return new Color((byte)(SpecularColor.X * 255), (byte)(SpecularColor.Y * 255), (byte)(SpecularColor.Z * 255)); }
-            set { specularColor.X = (float)(value.R / 255f); specularColor.Y = (float)(value.G / 255f); specularColor.Z = (float)(value.B / 255f); }
+            set { specularColor.X = value.R / 255f; specularColor.Y = value.G / 255f; specularColor.Z = value.B / 255f; }
         }
 
         public float SpotInnerConeRadians { get { return spotInnerConeRadians; } set { spotInnerConeRadians = value; updated = true; changed = true; } }

@@ -267,7 +267,7 @@ namespace ObneVio.Graphics3D
             if (this.elementsDictionary.ContainsKey(_name) == false) return false;
 
             // SUBSTRACT ELEMENTS FROM EACH DICTIONARY.
-            Element element = (Element)this.elementsDictionary[_name];
+            Element element = this.elementsDictionary[_name];
 
             if (element.Type == ElementType.Camera) { this.camerasCount--; }
 
@@ -294,7 +294,7 @@ namespace ObneVio.Graphics3D
         {
             if (this.elementsDictionary.ContainsKey(_name) == false) throw new System.SystemException("The element " + _name + " it is not loaded in the scene.");
 
-            return (Element)this.elementsDictionary[_name];
+            return this.elementsDictionary[_name];
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace ObneVio.Graphics3D
                 view = Matrix.CreateLookAt(position, target, Vector3.Up);
                 world = Matrix.Invert(view);
 
-                projection = Matrix.CreatePerspectiveFieldOfView(spotInnerConeRadians, (float)1, 0.01f, range);
+                projection = Matrix.CreatePerspectiveFieldOfView(spotInnerConeRadians, 1.0f, 0.01f, range);
                 viewProjection = view * projection;
                 boundingFrustum = new BoundingFrustum(viewProjection);
 

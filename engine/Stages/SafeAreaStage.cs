@@ -124,8 +124,8 @@ namespace ObneVio.Stages
         {
             Viewport viewPort = application.GraphicsDevice.Viewport;
 
-            int widthSafeArea  = (int)((float)viewPort.Width  * safeAreaFactor / 2.0f);
-            int heightSafeArae = (int)((float)viewPort.Height * safeAreaFactor / 2.0f);
+            int widthSafeArea  = (int)(viewPort.Width  * safeAreaFactor / 2.0f);
+            int heightSafeArae = (int)(viewPort.Height * safeAreaFactor / 2.0f);
 
             spriteBatch.Begin();
 
