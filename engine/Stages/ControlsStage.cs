@@ -32,8 +32,8 @@ namespace ObneVio.Stages
         public ControlsStage(Application.Application _application, bool _enabled, string _name, string _inputsStage)
             : base(_application)
         {
-            InputsStage temp = (InputsStage)_application.StagesManager.GetStage(_inputsStage);
-            this.controlsManager = new ControlsManager(temp.InputsManager);
+            InputsStage inputsStage = (InputsStage)_application.StagesManager.GetStage(_inputsStage);
+            this.controlsManager = new ControlsManager(inputsStage.InputsManager);
             this.name = _name;
             this.enabled = _enabled;
         }

@@ -78,8 +78,8 @@ namespace ObneVio.Stages
         /// </summary>
         public override void LoadContent()
         {
-            ResourceContentManager temp = new ResourceContentManager(this.application.Services, Resource.ResourceManager);
-            font = temp.Load<SpriteFont>("Info_Font_XBox");
+            ResourceContentManager resourceContentManager = new ResourceContentManager(this.application.Services, Resource.ResourceManager);
+            font = resourceContentManager.Load<SpriteFont>("Info_Font_XBox");
             spriteBatch = new SpriteBatch(this.application.GraphicsDevice);
             this.contentLoaded = true;
             this.contentLoadedPercentual = 100.0f;
@@ -117,17 +117,17 @@ namespace ObneVio.Stages
         /// <param name="_time">GameTime</param>
         public override void Draw(float _time)
         {
-            Vector2 temp = position;
+            Vector2 linePosition = position;
             for (int a = 0; a < infoList.Count; a++)
             {
                 stringList = infoList[a].Info();
                 spriteBatch.Begin();
                 for (int b = 0; b < stringList.Count; b++)
                 {
-                    spriteBatch.DrawString(font, stringList[b], temp, color);
-                    temp.Y += 20;
+                    spriteBatch.DrawString(font, stringList[b], linePosition, color);
+                    linePosition.Y += 20;
                 }
-                temp.Y += 20;
+                linePosition.Y += 20;
                 spriteBatch.End();
             }
         }

@@ -86,9 +86,9 @@ namespace ObneVio.Stages
 
         public override void LoadContent()
         {
-            ResourceContentManager resourceManager = new ResourceContentManager(application.Services, Resource.ResourceManager);
+            ResourceContentManager resourceContentManager = new ResourceContentManager(application.Services, Resource.ResourceManager);
             spriteBatch = new SpriteBatch(application.GraphicsDevice);
-            texture = resourceManager.Load<Texture2D>("BlackBox_8x8_Xbox");
+            texture = resourceContentManager.Load<Texture2D>("BlackBox_8x8_Xbox");
 
 
             contentLoaded = true;
@@ -125,7 +125,7 @@ namespace ObneVio.Stages
             Viewport viewPort = application.GraphicsDevice.Viewport;
 
             int widthSafeArea  = (int)(viewPort.Width  * safeAreaFactor / 2.0f);
-            int heightSafeArae = (int)(viewPort.Height * safeAreaFactor / 2.0f);
+            int heightSafeArea = (int)(viewPort.Height * safeAreaFactor / 2.0f);
 
             spriteBatch.Begin();
 
@@ -133,8 +133,8 @@ namespace ObneVio.Stages
             spriteBatch.Draw(texture, new Rectangle(0, 0, widthSafeArea, viewPort.Height), new Color(1.0f, 1.0f, 1.0f, 0.35f));
             spriteBatch.Draw(texture, new Rectangle(viewPort.Width - widthSafeArea, 0, widthSafeArea, viewPort.Height), new Color(1.0f, 1.0f, 1.0f, 0.35f));
 
-            spriteBatch.Draw(texture, new Rectangle(0, 0, viewPort.Width, heightSafeArae), new Color(1.0f, 1.0f, 1.0f, 0.35f));
-            spriteBatch.Draw(texture, new Rectangle(0, viewPort.Height-heightSafeArae, viewPort.Width, heightSafeArae), new Color(1.0f, 1.0f, 1.0f, 0.35f));
+            spriteBatch.Draw(texture, new Rectangle(0, 0, viewPort.Width, heightSafeArea), new Color(1.0f, 1.0f, 1.0f, 0.35f));
+            spriteBatch.Draw(texture, new Rectangle(0, viewPort.Height-heightSafeArea, viewPort.Width, heightSafeArea), new Color(1.0f, 1.0f, 1.0f, 0.35f));
 
 
             spriteBatch.End();
