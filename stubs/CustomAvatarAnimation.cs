@@ -105,7 +105,7 @@ namespace CustomAvatarAnimation
         private TimeSpan currentPosition = TimeSpan.Zero;
         private List<Keyframe> keyframes;
         private List<AvatarExpressionKeyFrame> expressionKeyframes;
-        private Matrix[] boneTransforms = new Matrix[AvatarAnimation.BoneCount];
+        private Matrix[] boneTransforms = new Matrix[AvatarRenderer.BoneCount];
         private AvatarExpression expression = new AvatarExpression();
 
         public CustomAvatarAnimationPlayer(string _name, TimeSpan _length, List<Keyframe> _keyframes, List<AvatarExpressionKeyFrame> _expressionKeyframes)

@@ -111,6 +111,11 @@ namespace Microsoft.Xna.Framework.GamerServices
     /// </summary>
     public class AvatarRenderer : IDisposable
     {
+        /// <summary>
+        /// The number of bones of an avatar.
+        /// </summary>
+        public const int BoneCount = 71;
+
         public Matrix World { get; set; }
         public Matrix View { get; set; }
         public Matrix Projection { get; set; }
@@ -151,15 +156,13 @@ namespace Microsoft.Xna.Framework.GamerServices
     /// </summary>
     public class AvatarAnimation : IAvatarAnimation
     {
-        public const int BoneCount = 71;
-
         private TimeSpan currentPosition = TimeSpan.Zero;
         private ReadOnlyCollection<Matrix> boneTransforms;
 
         public AvatarAnimation(AvatarAnimationPreset _preset)
         {
-            Matrix[] bones = new Matrix[BoneCount];
-            for (int i = 0; i < BoneCount; i++) bones[i] = Matrix.Identity;
+            Matrix[] bones = new Matrix[AvatarRenderer.BoneCount];
+            for (int i = 0; i < AvatarRenderer.BoneCount; i++) bones[i] = Matrix.Identity;
             boneTransforms = new ReadOnlyCollection<Matrix>(bones);
         }
 

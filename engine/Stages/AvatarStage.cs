@@ -24,7 +24,7 @@ namespace ObneVio.Stages
         private Camera camera;
         private Gamer gamer;
         private static List<int> leftArmTransforms;
-        private List<Matrix> boneTransforms = new List<Matrix>(71);
+        private List<Matrix> boneTransforms = new List<Matrix>(AvatarRenderer.BoneCount);
 
         #endregion
 
@@ -112,7 +112,7 @@ namespace ObneVio.Stages
         {
             this.enabled = _enabled;
             this.name = _name;
-            for (int a = 0; a < 71; a++)
+            for (int a = 0; a < AvatarRenderer.BoneCount; a++)
             {
                 boneTransforms.Add(Matrix.Identity);
             }
@@ -211,7 +211,7 @@ namespace ObneVio.Stages
                 avatarRenderer.Dispose();
                 avatarRenderer = null;
             }
-            for (int a = 0; a < 71; a++)
+            for (int a = 0; a < AvatarRenderer.BoneCount; a++)
             {
                 boneTransforms[a] = Matrix.Identity;
             }
@@ -225,7 +225,7 @@ namespace ObneVio.Stages
                 avatarRenderer.Dispose();
                 avatarRenderer = null;
             }
-            for (int a = 0; a < 71; a++)
+            for (int a = 0; a < AvatarRenderer.BoneCount; a++)
             {
                 boneTransforms[a] = Matrix.Identity;
             }
@@ -240,7 +240,7 @@ namespace ObneVio.Stages
                 avatarRenderer.Dispose();
                 avatarRenderer = null;
             }
-            for (int a = 0; a < 71; a++)
+            for (int a = 0; a < AvatarRenderer.BoneCount; a++)
             {
                 boneTransforms[a] = Matrix.Identity;
             }
