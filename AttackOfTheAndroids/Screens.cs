@@ -1,4 +1,4 @@
-// Stand-ins for the game's screens. The first commit holds nothing of what they show or how one leads to the next,
+// Stand-ins for the game's screens. Nothing here tells what they show or how one leads to the next,
 // so each is a plain stage named after its class, with the enabled flag GameApp gives it and nothing of its own.
 using System;
 using System.Collections.Generic;

@@ -208,8 +208,8 @@ namespace ObneVio.Graphics3D
         /// <returns>Returns true if the renderable is correctly added.</returns>
         public bool Add(Renderable _renderable)
         {// Check arguments.
-            if (_renderable == null) throw new ArgumentNullException("_renderable = null on  public bool RenderManager.Add(Renderable _renderable)"); // CHECKED
-            if (this.renderablesDictionary.ContainsKey(_renderable.Name) == true) throw new System.SystemException("This renderable " + _renderable.Name + "  is already loaded in the render manager."); // CHECKED
+            if (_renderable == null) throw new ArgumentNullException("_renderable = null on  public bool RenderManager.Add(Renderable _renderable)");
+            if (this.renderablesDictionary.ContainsKey(_renderable.Name) == true) throw new System.SystemException("This renderable " + _renderable.Name + "  is already loaded in the render manager.");
 
             // Add renderables in each dictionary.
             this.renderablesDictionary.Add(_renderable.Name, _renderable);
@@ -225,8 +225,8 @@ namespace ObneVio.Graphics3D
         /// <returns>Returns true if the renderable is correctly removed.</returns>
         public bool Remove(Renderable _renderable)
         {// Check arguments.
-            if (_renderable == null) throw new ArgumentNullException("_renderable = null  on  public bool RenderManager.Remove(Renderable _renderable)"); // CHECKED
-            if (this.renderablesDictionary.ContainsKey(_renderable.Name) == false) return false; // CHECKED
+            if (_renderable == null) throw new ArgumentNullException("_renderable = null  on  public bool RenderManager.Remove(Renderable _renderable)");
+            if (this.renderablesDictionary.ContainsKey(_renderable.Name) == false) return false;
 
             // Remove from dictionaries.
             this.renderablesDictionary.Remove(_renderable.Name);

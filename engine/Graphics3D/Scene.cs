@@ -208,19 +208,19 @@ namespace ObneVio.Graphics3D
         public bool Add(Element _element)
         {
             // CHECK ELEMENT.
-            if (_element == null) throw new ArgumentNullException("_element = null"); // CHECKED
-            if (this.elementsDictionary.ContainsKey(_element.Name) == true) throw new System.SystemException("This element " + _element.Name + "  is already loaded in the scene."); // CHECKED
+            if (_element == null) throw new ArgumentNullException("_element = null");
+            if (this.elementsDictionary.ContainsKey(_element.Name) == true) throw new System.SystemException("This element " + _element.Name + "  is already loaded in the scene.");
 
             // ADD ELEMENTS IN EACH DICTIONARY.
-            if (_element.Type == ElementType.Camera) { this.camerasCount++; } // CHECKED
+            if (_element.Type == ElementType.Camera) { this.camerasCount++; }
 
-            if (_element.Type == ElementType.DirectionalLight) { this.directionalLightsCount++; } // CHECKED
+            if (_element.Type == ElementType.DirectionalLight) { this.directionalLightsCount++; }
 
-            if (_element.Type == ElementType.PointLight) { this.pointLightsCount++; } // CHECKED
+            if (_element.Type == ElementType.PointLight) { this.pointLightsCount++; }
 
-            if (_element.Type == ElementType.SpotLight) { this.spotLightsCount++; } // CHECKED
+            if (_element.Type == ElementType.SpotLight) { this.spotLightsCount++; }
 
-            if (_element.Type == ElementType.Mesh) { this.meshesCount++; } // CHECKED
+            if (_element.Type == ElementType.Mesh) { this.meshesCount++; }
 
             // Add element.
             this.elementsDictionary.Add(_element.Name, _element);
@@ -236,19 +236,19 @@ namespace ObneVio.Graphics3D
         public bool Remove(Element _element)
         {
             // CHECK ELEMENT.
-            if (_element == null) throw new ArgumentNullException("_element = null"); // CHECKED
-            if (this.elementsDictionary.ContainsKey(_element.Name) == false) return false; // CHECKED
+            if (_element == null) throw new ArgumentNullException("_element = null");
+            if (this.elementsDictionary.ContainsKey(_element.Name) == false) return false;
 
             // SUBSTRACT ELEMENTS FROM EACH DICTIONARY.
-            if (_element.Type == ElementType.Camera) { this.camerasCount--; } // CHECKED
+            if (_element.Type == ElementType.Camera) { this.camerasCount--; }
 
-            if (_element.Type == ElementType.DirectionalLight) { this.directionalLightsCount--; } // CHECKED
+            if (_element.Type == ElementType.DirectionalLight) { this.directionalLightsCount--; }
 
-            if (_element.Type == ElementType.PointLight) { this.pointLightsCount--; } // CHECKED
+            if (_element.Type == ElementType.PointLight) { this.pointLightsCount--; }
 
-            if (_element.Type == ElementType.SpotLight) { this.spotLightsCount--; } // CHECKED
+            if (_element.Type == ElementType.SpotLight) { this.spotLightsCount--; }
 
-            if (_element.Type == ElementType.Mesh) { this.meshesCount--; } // CHECKED
+            if (_element.Type == ElementType.Mesh) { this.meshesCount--; }
 
             // Remove element.
             this.elementsDictionary.Remove(_element.Name);
