@@ -9,7 +9,7 @@ namespace ObneVio.Graphics3D
         private Vector3 scale = new Vector3(1.0f, 1.0f, 1.0f);
 
         private BoundingBox localBoundingBox = new BoundingBox(new Vector3(float.MaxValue, float.MaxValue, float.MaxValue), new Vector3(float.MinValue, float.MinValue, float.MinValue));
-        private static Vector3[] tempVertices = new Vector3[8];
+        private static Vector3[] tempVertices = new Vector3[BoundingBox.CornerCount];
 
         private bool updatedPosRotScale = true;
         private bool updatedWorldMatrix = true;
@@ -46,7 +46,7 @@ namespace ObneVio.Graphics3D
                 if (updatedWorldMatrix)
                 {
                     Vector3[] aabbVertices = localBoundingBox.GetCorners();
-                    for (int a = 0; a < 8; a++) { tempVertices[a] = Vector3.Transform(aabbVertices[a], world); }
+                    for (int a = 0; a < BoundingBox.CornerCount; a++) { tempVertices[a] = Vector3.Transform(aabbVertices[a], world); }
                     aabb = BoundingBox.CreateFromPoints(tempVertices);
 
                     updatedPosRotScale = false;
@@ -59,7 +59,7 @@ namespace ObneVio.Graphics3D
                     world = transform * Matrix.CreateTranslation(position);
 
                     Vector3[] aabbVertices = localBoundingBox.GetCorners();
-                    for (int a = 0; a < 8; a++) { tempVertices[a] = Vector3.Transform(aabbVertices[a], world); }
+                    for (int a = 0; a < BoundingBox.CornerCount; a++) { tempVertices[a] = Vector3.Transform(aabbVertices[a], world); }
                     aabb = BoundingBox.CreateFromPoints(tempVertices);
 
                     updatedPosRotScale = false;
