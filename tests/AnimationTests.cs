@@ -103,6 +103,11 @@ namespace ObneVio.Tests
             animation.AddKeyFrame(2, new Vector2(0, 0), 0, 1);
             animation.EvaluateAtNormalized(0.5f, frame);
             Assert.Equal(10f, frame.X, 3);
+
+            Assert.Equal(2f, animation.Length);
+            animation.RemoveAt(2);
+            Assert.Equal(1f, animation.Length);
+            Assert.Throws<ArgumentOutOfRangeException>(() => animation.Get(2, frame));
         }
 
         [Fact]

@@ -120,7 +120,7 @@ namespace ObneVio.Graphics2D
 				throw new ArgumentNullException("_keyframe = null");
 
 			if (_index < 0 || _index >= curve_x.Count)
-				throw new ArgumentNullException("index out of range");
+				throw new ArgumentOutOfRangeException("_index", "index out of range");
 
 			_keyframe.Time = curve_x.GetTime(_index);
 			_keyframe.X = curve_x.GetValue(_index);
@@ -137,7 +137,7 @@ namespace ObneVio.Graphics2D
 				throw new ArgumentNullException("_keyframe = null");
 
 			if (_keyframeIndex < 0 || _keyframeIndex >= curve_x.Count)
-				throw new ArgumentNullException("index out of range");
+				throw new ArgumentOutOfRangeException("_keyframeIndex", "index out of range");
 
 			curve_x.Set(_keyframeIndex, _keyframe.X, _keyframe.TangentIn, _keyframe.TangentOut, _keyframe.Continuity);
 			curve_y.Set(_keyframeIndex, _keyframe.Y, _keyframe.TangentIn, _keyframe.TangentOut, _keyframe.Continuity);
@@ -148,12 +148,15 @@ namespace ObneVio.Graphics2D
 		public void RemoveAt(int _index)
 		{
 			if (_index < 0 || _index >= curve_x.Count)
-				throw new ArgumentNullException("index out of range");
+				throw new ArgumentOutOfRangeException("_index", "index out of range");
 
 			curve_x.RemoveAt(_index);
 			curve_y.RemoveAt(_index);
 			curve_rotation.RemoveAt(_index);
 			curve_scale.RemoveAt(_index);
+
+			// the length is the time of the last keyframe left, as AddKeyFrame keeps it
+			length = curve_x.Count > 0 ? Math.Max(0f, curve_x.GetTime(curve_x.Count - 1)) : 0f;
 		}
 
 		public void Play()
