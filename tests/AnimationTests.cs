@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ObneVio.Base;
@@ -140,6 +141,7 @@ namespace ObneVio.Tests
             : base(_graphicsDevice, _contentManager, _bufferSize) { }
 
         public List<Particle> Particles { get { return usedParticles; } }
+        public SpriteBatch SpriteBatch { get { return spriteBatch; } }
 
         public override void SetupParameters()
         {
@@ -154,8 +156,75 @@ namespace ObneVio.Tests
         }
     }
 
+    /// <summary>
+    /// The test particles on the four frames of a strip, each particle on one of them.
+    /// </summary>
+    public class FramesParticleSystem : TestParticleSystem
+    {
+        public FramesParticleSystem(GraphicsDevice _graphicsDevice, Microsoft.Xna.Framework.Content.ContentManager _contentManager, int _bufferSize)
+            : base(_graphicsDevice, _contentManager, _bufferSize) { }
+
+        public override void SetupParameters()
+        {
+            base.SetupParameters();
+            TEXTURE_FILE_NAME = "Frames";
+            TIME_BETWEEN_CELLS = 1;
+        }
+    }
+
+    /// <summary>
+    /// The same, each particle playing the strip a frame a draw.
+    /// </summary>
+    public class AnimatedFramesParticleSystem : FramesParticleSystem
+    {
+        public AnimatedFramesParticleSystem(GraphicsDevice _graphicsDevice, Microsoft.Xna.Framework.Content.ContentManager _contentManager, int _bufferSize)
+            : base(_graphicsDevice, _contentManager, _bufferSize) { }
+
+        public override void SetupParameters()
+        {
+            base.SetupParameters();
+            IS_ANIMATED = true;
+        }
+    }
+
     public class ParticleTests
     {
+        private static void AddParticles(TestParticleSystem _particles, int _times)
+        {
+            for (int i = 0; i < _times; i++)
+            {
+                for (int update = 0; update < 3; update++) _particles.Update(0);
+                _particles.AddParticles(Vector2.Zero);
+            }
+        }
+
+        [Fact]
+        public void Particles_on_a_strip_start_on_any_frame_animate_a_frame_a_draw_and_release_their_batch()
+        {
+            using (TestApplication application = new TestApplication())
+            {
+                application.Frames(1);
+                Microsoft.Xna.Framework.Content.ContentManager content = new Microsoft.Xna.Framework.Content.ContentManager(application.Services, TestApplication.ContentRoot);
+                Viewport viewport = application.GraphicsDevice.Viewport;
+
+                FramesParticleSystem still = new FramesParticleSystem(application.GraphicsDevice, content, 60);
+                AddParticles(still, 20);
+                Assert.Equal(new[] { 0, 16, 32, 48 }, still.Particles.Select(particle => particle.SourceArea.X).Distinct().OrderBy(x => x));
+
+                // two cameras draw the same frame
+                AnimatedFramesParticleSystem animated = new AnimatedFramesParticleSystem(application.GraphicsDevice, content, 3);
+                AddParticles(animated, 1);
+                animated.AddCamera(new Camera(Vector2.Zero, viewport));
+                animated.AddCamera(new Camera(new Vector2(100, 0), viewport));
+                animated.Draw(0.1f);
+                Assert.All(animated.Particles, particle => Assert.Equal(1, particle.Index));
+
+                SpriteBatch batch = animated.SpriteBatch;
+                animated.Dispose();
+                Assert.True(batch.IsDisposed);
+            }
+        }
+
         [Fact]
         public void ParticlesStage_adds_ages_and_frees_particles_and_splines_drive_them()
         {

@@ -298,6 +298,12 @@ namespace ObneVio.Graphics2D
             graphicsDevice = null;
             texture = null;
 
+            if (spriteBatch != null)
+            {
+                spriteBatch.Dispose();
+                spriteBatch = null;
+            }
+
             if (usedParticles != null)
             {
                 usedParticles.Clear();
@@ -510,7 +516,8 @@ namespace ObneVio.Graphics2D
                             Particle p = usedParticles[i];
                             if (p.Active)
                             {
-                                if (IS_ANIMATED)
+                                // the frame advances once a draw, with the first camera
+                                if (IS_ANIMATED && j == 0)
                                 {
                                     p.FramesCounter++;
                                     if (p.FramesCounter >= TIME_BETWEEN_CELLS)
@@ -642,7 +649,7 @@ namespace ObneVio.Graphics2D
                     // with between the start and end
                     if (numberOfImages > 1 && !IS_ANIMATED)
                     {
-                        int frameToStart = (int)Mathematics.Mathematics.RandomBetween(1, numberOfImages);
+                        int frameToStart = Mathematics.Mathematics.Random.Next(0, numberOfImages);
                         particle.SourceArea.X = frameToStart * particle.SourceArea.Width;
                     }
 
