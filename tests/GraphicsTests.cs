@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ObneVio.Graphics2D;
@@ -59,6 +60,16 @@ namespace ObneVio.Tests
                     images.Draw(0.1f);
                     Assert.Equal(index, columns.Index);
                 }
+                Assert.Throws<ArgumentOutOfRangeException>(() => manager.GetImage(3));
+
+                // unloading releases the manager's SpriteBatch, and loading again draws with a new one
+                SpriteBatch batch = (SpriteBatch)typeof(ImagesManager).GetField("spriteBatch", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+                images.UnloadContent();
+                Assert.True(batch.IsDisposed);
+                images.LoadContent();
+                image.AddToDraw();
+                application.Frames(1);
+                Assert.Equal(1, manager.DrawnImages);
             }
         }
 
@@ -81,6 +92,14 @@ namespace ObneVio.Tests
                 application.Frames(1);
                 Assert.Equal(0, manager.DrawnSprites);
 
+                // what was queued with no camera is not drawn later
+                manager.AddCamera(new Camera(Vector2.Zero, viewport));
+                application.Frames(1);
+                Assert.Equal(0, manager.DrawnSprites);
+                Assert.Throws<ArgumentOutOfRangeException>(() => manager.GetSprite(2));
+
+                sprite.AddToDraw();
+                animation.AddToDraw();
                 manager.AddCamera(new Camera(Vector2.Zero, viewport));
                 manager.AddCamera(new Camera(new Vector2(100, 0), viewport));
                 application.Frames(1);

@@ -135,6 +135,12 @@ namespace ObneVio.Graphics2D
 				imagesDictionary = null;
 			}
 
+			if (spriteBatch != null)
+			{
+				spriteBatch.Dispose();
+				spriteBatch = null;
+			}
+
 			contentManager = null;
 		}
 
@@ -158,6 +164,10 @@ namespace ObneVio.Graphics2D
 
 		public void UnloadContent() 
 		{
+			if (spriteBatch != null)
+			{
+				spriteBatch.Dispose();
+			}
 			spriteBatch = null;
 			
 			for (int i = 0; i < imagesList.Count; i++)
@@ -212,7 +222,7 @@ namespace ObneVio.Graphics2D
 
 			if (_index >= imagesList.Count)
 			{
-				throw new System.ArgumentNullException("_index out of range on ImagesManager Get()");
+				throw new System.ArgumentOutOfRangeException("_index", "_index out of range on ImagesManager Get()");
 			}
 
 			return imagesList[_index];

@@ -115,6 +115,12 @@ namespace ObneVio.Graphics2D
 		{
 			contentManager = null;
 
+			if (spriteBatch != null)
+			{
+				spriteBatch.Dispose();
+				spriteBatch = null;
+			}
+
 			if (cameraList != null)
 			{
 				cameraList.Clear();
@@ -160,6 +166,10 @@ namespace ObneVio.Graphics2D
 
 		public void UnloadContent() 
 		{
+			if (spriteBatch != null)
+			{
+				spriteBatch.Dispose();
+			}
 			spriteBatch = null;
 			
 			for (int i = 0; i < spritesList.Count; i++)
@@ -208,6 +218,9 @@ namespace ObneVio.Graphics2D
 			else
 			{
 				drawnSprites = 0;
+
+				// with no camera nothing is drawn this frame: the queued sprites are dropped, as the cameras are after a draw
+				renderList.Clear();
 			}
 		}
 
@@ -246,7 +259,7 @@ namespace ObneVio.Graphics2D
 
 			if (_index >= spritesList.Count)
 			{
-				throw new System.ArgumentNullException("_index out of range on SpritesManager Get()");
+				throw new System.ArgumentOutOfRangeException("_index", "_index out of range on SpritesManager Get()");
 			}
 
 			return spritesList[_index];
