@@ -65,6 +65,23 @@ namespace ObneVio.Tests
                 Assert.Equal(6L, device.Metrics.DrawCount - draws);
                 foreach (Renderable renderable in renderables) Assert.Empty(renderable.FrameList);
 
+                // the cube's effect takes its emissive colour, and the light as it is at each draw
+                ModelsRenderable cube = (ModelsRenderable)renderables[0];
+                BasicEffect effect = (BasicEffect)content.Load<Model>("Cube").Meshes[0].Effects[0];
+                cube.LightingEnabled = true;
+                cube.EmissiveColor = new Vector3(0.5f, 0, 0);
+                renderManager.Draw(scene);
+                sun.Set(new Vector3(-10, 0, 0), Vector3.Zero);
+                sun.Update();
+                renderManager.Draw(scene);
+                Assert.True(Vector3.Distance(sun.Direction, effect.DirectionalLight0.Direction) < 0.001f);
+                Assert.Equal(cube.EmissiveColor, effect.EmissiveColor);
+
+                foreach (Renderable renderable in renderables) renderable.MaxNumberOfFrames = 1;
+                draws = device.Metrics.DrawCount;
+                renderManager.Draw(scene);
+                Assert.Equal(3L, device.Metrics.DrawCount - draws);
+
                 Mesh late = new Mesh("Late", true);
                 late.AddRenderable(renderables[0]);
                 late.Update();
@@ -79,6 +96,15 @@ namespace ObneVio.Tests
                 Assert.True(scene.Remove("Sun"));
                 Assert.False(scene.Remove("Sun"));
                 Assert.Equal(new[] { 2, 0 }, new[] { scene.MeshesCount, scene.DirectionalLightsCount });
+
+                // a disposed renderable releases the render states it made
+                foreach (Renderable renderable in renderables)
+                {
+                    renderable.Draw(renderManager);
+                    renderable.Dispose();
+                    Assert.True(device.RasterizerState.IsDisposed);
+                    Assert.True(device.DepthStencilState.IsDisposed);
+                }
             }
         }
 

@@ -106,6 +106,8 @@ namespace ObneVio.Graphics3D
         /// </summary>
         public override void Dispose()
         {
+            this.rasterizerState.Dispose();
+            this.depthStencilState.Dispose();
             base.Dispose();
         }
 
@@ -154,6 +156,7 @@ namespace ObneVio.Graphics3D
                             #endregion
                             effect.AmbientLightColor = _renderManager.AmbientLightColor;
                             effect.Alpha = this.Alpha;
+                            effect.EmissiveColor = this.EmissiveColor;
                             effect.DiffuseColor = this.DiffuseColor;
                         }
 

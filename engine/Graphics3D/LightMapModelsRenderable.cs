@@ -70,6 +70,9 @@ namespace ObneVio.Graphics3D
 
         public override void Dispose()
         {
+            rasterizerState.Dispose();
+            depthStencilState.Dispose();
+
             base.Dispose();
         }
 

@@ -70,6 +70,9 @@ namespace ObneVio.Graphics3D
   
         public override void Dispose ()
         {
+            rasterizerState.Dispose();
+            depthStencilState.Dispose();
+
             base.Dispose ();
         }
 
@@ -119,6 +122,7 @@ namespace ObneVio.Graphics3D
                             effect.AmbientLightColor = _renderManager.AmbientLightColor;
 
                             effect.Alpha = Alpha;
+                            effect.EmissiveColor = EmissiveColor;
                             effect.DiffuseColor = DiffuseColor;
                             effect.SpecularColor = SpecularColor;
                             effect.SpecularPower = SpecularPower;
@@ -126,13 +130,14 @@ namespace ObneVio.Graphics3D
                             if (effect.LightingEnabled != LightingEnabled)
                             {
                                 effect.LightingEnabled = LightingEnabled;
+                            }
 
-                                if (_renderManager.DirectionalLights.Count > 0)
-                                {
-                                    effect.DirectionalLight0.Direction = _renderManager.DirectionalLights[0].Direction;
-                                    effect.DirectionalLight0.DiffuseColor = new Vector3(_renderManager.DirectionalLights[0].DiffuseColor.X,_renderManager.DirectionalLights[0].DiffuseColor.Y, _renderManager.DirectionalLights[0].DiffuseColor.Z);
-                                    effect.DirectionalLight0.SpecularColor = Vector3.Zero;
-                                }                                
+                            // the scene's light can change from one draw to the next
+                            if (_renderManager.DirectionalLights.Count > 0)
+                            {
+                                effect.DirectionalLight0.Direction = _renderManager.DirectionalLights[0].Direction;
+                                effect.DirectionalLight0.DiffuseColor = new Vector3(_renderManager.DirectionalLights[0].DiffuseColor.X,_renderManager.DirectionalLights[0].DiffuseColor.Y, _renderManager.DirectionalLights[0].DiffuseColor.Z);
+                                effect.DirectionalLight0.SpecularColor = Vector3.Zero;
                             }
 
                             if (effect.PreferPerPixelLighting != PreferPerPixelLighting)

@@ -58,7 +58,7 @@ namespace ObneVio.Graphics3D
 
         public void AddToDraw(Frame _frame)
         {
-            if (enable && frameList.Count <= maxFramesToDraw) { frameList.Add(_frame); }
+            if (enable && frameList.Count < maxFramesToDraw) { frameList.Add(_frame); }
         }
 
         public virtual void Draw(RenderManager _renderManager)
