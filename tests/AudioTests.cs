@@ -28,8 +28,8 @@ namespace ObneVio.Tests
                 Assert.Same(beep, manager.GetSoundEffect(0));
                 Assert.Same(beep, manager.GetSoundEffect(-1));
                 Assert.Equal("Boop", manager.GetSoundEffect(1).Name);
-                Assert.Throws<ArgumentNullException>(() => manager.GetSoundEffect(2));
-                Assert.Throws<ArgumentNullException>(() => manager.GetSoundEffectInstance(2));
+                Assert.Throws<ArgumentOutOfRangeException>(() => manager.GetSoundEffect(2));
+                Assert.Throws<ArgumentOutOfRangeException>(() => manager.GetSoundEffectInstance(2));
                 Assert.Equal(new[] { "SoundsStage", "Sounds Effects Loaded = 2", "Beep", "Boop" }, sounds.Info());
 
                 ContentManager content = new ContentManager(application.Services, TestApplication.ContentRoot);

@@ -110,7 +110,7 @@ namespace ObneVio.Sounds
 
             if (_index >= this.soundEffectsList.Count)
             {
-                throw new ArgumentNullException("_index out of range on SoundsManager Get()");
+                throw new ArgumentOutOfRangeException("_index", "_index out of range on SoundsManager Get()");
             }
 
             return this.soundEffectsList[_index].CreateInstance();
@@ -125,7 +125,7 @@ namespace ObneVio.Sounds
 
             if (_index >= this.soundEffectsList.Count)
             {
-                throw new ArgumentNullException("_index out of range on SoundsManager Get()");
+                throw new ArgumentOutOfRangeException("_index", "_index out of range on SoundsManager Get()");
             }
 
             return this.soundEffectsList[_index];
