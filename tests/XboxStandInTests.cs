@@ -19,11 +19,16 @@ namespace ObneVio.Tests
             NetworkSessionStage guest = new NetworkSessionStage(null, true);
             try
             {
+                // a second session ends the first
+                NetworkSession first = host.CreateSession(NetworkSessionType.SystemLink, 1, 4);
                 Assert.NotNull(host.CreateSession(NetworkSessionType.SystemLink, 1, 4));
+                Assert.Equal(NetworkSessionState.Ended, first.SessionState);
                 Assert.Contains("Is Host = True", host.Info());
                 Assert.Contains("Network Session State = Lobby", host.Info());
 
                 Assert.Single(guest.FindSessions(NetworkSessionType.SystemLink, 1, null));
+                Assert.NotNull(guest.JoinSession(0));
+                // joining again leaves the first join
                 Assert.NotNull(guest.JoinSession(0));
 
                 List<string> info = guest.Info();
@@ -50,6 +55,7 @@ namespace ObneVio.Tests
             Assert.Contains("Network Session = null", stage.Info());
 
             Assert.Null(stage.JoinSession(0));
+            Assert.Contains("Error message on Join Session: You will need to call AvailableSessions() first.", stage.Info());
             Assert.Null(stage.CreateSession(NetworkSessionType.Local, 5, 4));
             Assert.NotNull(stage.CreateSession(NetworkSessionType.Local, 1, 4));
             Assert.Contains("Error message on Join Session: You will need to call AvailableSessions() first.", stage.Info());

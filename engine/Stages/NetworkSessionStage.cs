@@ -161,6 +161,9 @@ namespace ObneVio.Stages
 
         public NetworkSession CreateSession(NetworkSessionType _type, int _maxLocalGamers, int _maxGamers)
         {
+            // one session at a time: the one before ends once the new one is had
+            NetworkSession previous = networkSession;
+
             try
             {
                 networkSession = NetworkSession.Create(_type, _maxLocalGamers, _maxGamers);
@@ -172,6 +175,8 @@ namespace ObneVio.Stages
 
                 return null;
             }
+
+            if (previous != null) previous.Dispose();
 
             onCreateErrorMessage = "None.";
 
@@ -187,6 +192,8 @@ namespace ObneVio.Stages
                 return null;
             }
 
+            NetworkSession previous = networkSession;
+
             try
             {
                 networkSession = NetworkSession.Create(_type, _maxLocalGamers, _maxGamers, _privateGamerSlots, _sessionProperties);
@@ -198,6 +205,8 @@ namespace ObneVio.Stages
 
                 return null;
             }
+
+            if (previous != null) previous.Dispose();
 
             onCreateErrorMessage = "None.";
 
@@ -213,6 +222,8 @@ namespace ObneVio.Stages
                 return null;
             }
 
+            NetworkSession previous = networkSession;
+
             try
             {
                 networkSession = NetworkSession.Create(_type, _localGamers, _maxGamers, _privateGamerSlots, _sessionProperties);
@@ -224,6 +235,8 @@ namespace ObneVio.Stages
 
                 return null;
             }
+
+            if (previous != null) previous.Dispose();
 
             onCreateErrorMessage = "None.";
 
@@ -294,6 +307,8 @@ namespace ObneVio.Stages
             }
 
 
+            NetworkSession previous = networkSession;
+
             try
             {
                 networkSession = NetworkSession.Join(availableSessions[_availableSessionsIndex]);
@@ -306,6 +321,8 @@ namespace ObneVio.Stages
 
                 return null;
             }
+
+            if (previous != null) previous.Dispose();
 
             onJoinErrorMessage = "None.";
             
@@ -357,16 +374,15 @@ namespace ObneVio.Stages
                 info.Add("All    Gamers = "             + networkSession.AllGamers.Count.ToString());
                 info.Add("Local  Gamers = "             + networkSession.LocalGamers.Count.ToString());
                 info.Add("Remote Gamers = "             + networkSession.RemoteGamers.Count.ToString());
-
-                info.Add("Error message on Create Session: "    + onCreateErrorMessage);
-                info.Add("Error message on Available Session: " + onAvailableErrorMessage);
-                info.Add("Error message on Join Session: "      + onJoinErrorMessage);
             }
             else
             {
                 info.Add("Network Session = null");
             }
 
+            info.Add("Error message on Create Session: "    + onCreateErrorMessage);
+            info.Add("Error message on Available Session: " + onAvailableErrorMessage);
+            info.Add("Error message on Join Session: "      + onJoinErrorMessage);
            
             return info;
         }
