@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ObneVio.Graphics2D;
@@ -63,7 +62,7 @@ namespace ObneVio.Tests
                 Assert.Throws<ArgumentOutOfRangeException>(() => manager.GetImage(3));
 
                 // unloading releases the manager's SpriteBatch, and loading again draws with a new one
-                SpriteBatch batch = (SpriteBatch)typeof(ImagesManager).GetField("spriteBatch", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+                SpriteBatch batch = PrivateFields.Get<SpriteBatch>(manager, "spriteBatch");
                 images.UnloadContent();
                 Assert.True(batch.IsDisposed);
                 images.LoadContent();

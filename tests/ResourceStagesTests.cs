@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using ObneVio.Stages;
 using Xunit;
 
@@ -42,6 +43,16 @@ namespace ObneVio.Tests
                 Assert.False(RowHasText(probe, 32, 48));
                 Assert.True(RowHasText(probe, 50, 68));
                 Assert.False(RowHasText(probe, 72, 200));
+
+                // unloading releases the batch and the font, and loading again draws the lines again
+                SpriteBatch batch = PrivateFields.Get<SpriteBatch>(infoStage, "spriteBatch");
+                SpriteFont font = PrivateFields.Get<SpriteFont>(infoStage, "font");
+                infoStage.UnloadContent();
+                Assert.True(batch.IsDisposed);
+                Assert.True(font.Texture.IsDisposed);
+                infoStage.LoadContent();
+                application.Frames(1);
+                Assert.True(RowHasText(probe, 50, 68));
             }
         }
 
@@ -51,8 +62,18 @@ namespace ObneVio.Tests
             using (TestApplication application = new TestApplication())
             {
                 ProbeStage probe = new ProbeStage(application, "Probe", true) { CaptureBackBuffer = true };
-                application.StagesManager.AddStage(new SafeAreaStage(application, true));
+                SafeAreaStage safeArea = new SafeAreaStage(application, true);
+                application.StagesManager.AddStage(safeArea);
                 application.StagesManager.AddStage(probe);
+                application.Frames(1);
+
+                // unloading releases the batch and the texture, and loading again draws the borders again
+                SpriteBatch batch = PrivateFields.Get<SpriteBatch>(safeArea, "spriteBatch");
+                Texture2D texture = PrivateFields.Get<Texture2D>(safeArea, "texture");
+                safeArea.UnloadContent();
+                Assert.True(batch.IsDisposed);
+                Assert.True(texture.IsDisposed);
+                safeArea.LoadContent();
                 application.Frames(1);
 
                 Color centre = probe.Pixel(probe.Width / 2, probe.Height / 2);

@@ -74,6 +74,17 @@ namespace ObneVio.Tests
     }
 
     /// <summary>
+    /// Reads what a class holds and releases but does not show.
+    /// </summary>
+    public static class PrivateFields
+    {
+        public static T Get<T>(object _owner, string _name)
+        {
+            return (T)_owner.GetType().GetField(_name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_owner);
+        }
+    }
+
+    /// <summary>
     /// Presses and releases keys as SDL's keyboard events, which MonoGame's Keyboard reads on the next frame.
     /// </summary>
     public static class VirtualKeyboard

@@ -16,6 +16,7 @@ namespace ObneVio.Stages
         private SpriteBatch spriteBatch;
         private List<string> stringList;
         private SpriteFont font;
+        private ResourceContentManager resourceContentManager;
 
         #endregion
 
@@ -78,7 +79,7 @@ namespace ObneVio.Stages
         /// </summary>
         public override void LoadContent()
         {
-            ResourceContentManager resourceContentManager = new ResourceContentManager(this.application.Services, Resource.ResourceManager);
+            resourceContentManager = new ResourceContentManager(this.application.Services, Resource.ResourceManager);
             font = resourceContentManager.Load<SpriteFont>("Info_Font_XBox");
             spriteBatch = new SpriteBatch(this.application.GraphicsDevice);
             this.contentLoaded = true;
@@ -89,7 +90,10 @@ namespace ObneVio.Stages
         /// </summary>
         public override void UnloadContent()
         {
+            if (this.spriteBatch != null) this.spriteBatch.Dispose();
+            if (this.resourceContentManager != null) this.resourceContentManager.Dispose();
             this.spriteBatch = null;
+            this.resourceContentManager = null;
             this.font = null;
             this.contentLoaded = false;
             this.contentLoadedPercentual = 0.0f;

@@ -19,6 +19,7 @@ namespace ObneVio.Stages
 
         SpriteBatch spriteBatch = null;
         Texture2D texture = null;
+        ResourceContentManager resourceContentManager = null;
 
         #endregion
 
@@ -86,7 +87,7 @@ namespace ObneVio.Stages
 
         public override void LoadContent()
         {
-            ResourceContentManager resourceContentManager = new ResourceContentManager(application.Services, Resource.ResourceManager);
+            resourceContentManager = new ResourceContentManager(application.Services, Resource.ResourceManager);
             spriteBatch = new SpriteBatch(application.GraphicsDevice);
             texture = resourceContentManager.Load<Texture2D>("BlackBox_8x8_Xbox");
 
@@ -97,8 +98,11 @@ namespace ObneVio.Stages
 
         public override void UnloadContent()
         {
+            if (spriteBatch != null) spriteBatch.Dispose();
+            if (resourceContentManager != null) resourceContentManager.Dispose();
             spriteBatch = null;
             texture = null;
+            resourceContentManager = null;
 
             contentLoaded = false;
             contentLoadedPercentual = 0.0f;
