@@ -68,6 +68,9 @@ namespace ObneVio.Tests
                 Assert.Equal(MediaState.Playing, manager.State);
                 manager.Stop();
                 Assert.Equal(MediaState.Stopped, manager.State);
+
+                media.Dispose();
+                Assert.True(song.IsDisposed);
             }
         }
     }

@@ -77,6 +77,12 @@ namespace ObneVio.Stages
                 animationsList.Clear();
                 animationsList = null;
             }
+
+            if (contentManager != null)
+            {
+                contentManager.Dispose();
+                contentManager = null;
+            }
         }
 
         #endregion
@@ -195,6 +201,7 @@ namespace ObneVio.Stages
         {
             animations.Clear();
             animationsList.Clear();
+            contentManager.Unload();
 
             contentLoaded           = false;
             contentLoadedPercentual = 0.0f;

@@ -73,6 +73,12 @@ namespace ObneVio.Stages
                 imagesManager.Dispose();
                 imagesManager = null;
             }
+
+            if (contentManager != null)
+            {
+                contentManager.Dispose();
+                contentManager = null;
+            }
         }
 
         #endregion

@@ -45,7 +45,20 @@ namespace ObneVio.Stages
         /// <summary>
         /// Deallocazione dello stage
         /// </summary>
-        public override void Dispose() {}
+        public override void Dispose()
+        {
+            if (this.mediaManager != null)
+            {
+                this.mediaManager.Dispose();
+                this.mediaManager = null;
+            }
+
+            if (this.contentManager != null)
+            {
+                this.contentManager.Dispose();
+                this.contentManager = null;
+            }
+        }
         /// <summary>
         /// Caricamento del contenuto dello stage
         /// </summary>

@@ -70,6 +70,12 @@ namespace ObneVio.Stages
                 this.soundsManager.Dispose();
                 this.soundsManager = null;
             }
+
+            if (this.contentManager != null)
+            {
+                this.contentManager.Dispose();
+                this.contentManager = null;
+            }
         }
         /// <summary>
         /// Caricamento del contenuto dello stage

@@ -74,6 +74,12 @@ namespace ObneVio.Stages
                 spritesManager.Dispose();
                 spritesManager = null;
             }
+
+            if (contentManager != null)
+            {
+                contentManager.Dispose();
+                contentManager = null;
+            }
         }
 
         #endregion
