@@ -25,6 +25,8 @@ namespace ObneVio.Stages
         private Gamer gamer;
         private static List<int> leftArmTransforms;
         private List<Matrix> boneTransforms = new List<Matrix>(AvatarRenderer.BoneCount);
+        // a gamer's avatar arrives on another thread
+        private readonly object avatarLock = new object();
 
         #endregion
 
@@ -130,7 +132,14 @@ namespace ObneVio.Stages
         /// <summary>
         /// Deallocazione dello stage
         /// </summary>
-        public override void Dispose() { }
+        public override void Dispose()
+        {
+            if (avatarRenderer != null)
+            {
+                avatarRenderer.Dispose();
+                avatarRenderer = null;
+            }
+        }
         /// <summary>
         /// Caricamento del contenuto dello stage
         /// </summary>
@@ -145,6 +154,7 @@ namespace ObneVio.Stages
         public override void UnloadContent()
         {
             this.avatarDescription = null;
+            if (this.avatarRenderer != null) this.avatarRenderer.Dispose();
             this.avatarRenderer = null;
 
             this.contentLoaded = false;
@@ -160,10 +170,13 @@ namespace ObneVio.Stages
         /// <param name="_time">GameTime</param>
         public override void Update(float _time)
         {
-            if (this.avatarRenderer != null && this.camera != null)
+            lock (avatarLock)
             {
-                this.avatarRenderer.View = camera.View;
-                this.avatarRenderer.Projection = camera.Projection;
+                if (this.avatarRenderer != null && this.camera != null)
+                {
+                    this.avatarRenderer.View = camera.View;
+                    this.avatarRenderer.Projection = camera.Projection;
+                }
             }
         }
         /// <summary>
@@ -180,9 +193,12 @@ namespace ObneVio.Stages
         /// <param name="_time">GameTime</param>
         public override void Draw(float _time)
         {
-            if (this.avatarRenderer != null)
+            lock (avatarLock)
             {
-                avatarRenderer.Draw(boneTransforms, avatarExpression); 
+                if (this.avatarRenderer != null)
+                {
+                    avatarRenderer.Draw(boneTransforms, avatarExpression); 
+                }
             }
         }
         /// <summary>
@@ -248,9 +264,13 @@ namespace ObneVio.Stages
         }
         private void LoadGamerAvatar(IAsyncResult result)
         {
-            avatarDescription = AvatarDescription.EndGetFromGamer(result);
-            if (avatarDescription.IsValid) avatarRenderer = new AvatarRenderer(avatarDescription);
-            else LoadRandomAvatar();
+            lock (avatarLock)
+            {
+                avatarDescription = AvatarDescription.EndGetFromGamer(result);
+                if (avatarRenderer != null) avatarRenderer.Dispose();
+                if (avatarDescription.IsValid) avatarRenderer = new AvatarRenderer(avatarDescription);
+                else LoadRandomAvatar();
+            }
         }
 
         private void LoadRandomAvatar()
